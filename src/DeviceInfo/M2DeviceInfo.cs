@@ -1,4 +1,4 @@
-namespace DeviceInfo
+namespace M2AppDeviceInfo.DeviceInfo
 {
     using System;
     using System.Collections.Generic;
