@@ -182,7 +182,7 @@ BOOL DeviceIoControl(intptr_t device, uint32_t code, void *in, uint32_t inSize, 
         if (!lookup(key, value, sizeof value))
             return 0;
         memset(out, 0, outSize);
-        if (code == 0x222008) { /* the keyboard version is text */
+        if (requests[i].driver == 2) { /* the keyboard version is text */
             if (strlen(value) >= outSize)
                 return 0;
             memcpy(out, value, strlen(value));

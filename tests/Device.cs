@@ -10,14 +10,16 @@ namespace M2AppDeviceInfo.Tests
     /// </summary>
     internal static class Device
     {
+        /// <summary>One description file for the test run, rewritten by each test.</summary>
+        private static readonly string DescriptionPath = Path.Combine(Path.GetTempPath(), "m2app-device-" + Guid.NewGuid() + ".txt");
+
         /// <summary>
         /// Plays a device described by key=value lines.
         /// </summary>
         public static void Describe(params string[] lines)
         {
-            string path = Path.Combine(Path.GetTempPath(), "m2app-device-" + Guid.NewGuid() + ".txt");
-            File.WriteAllLines(path, lines);
-            Environment.SetEnvironmentVariable("DEVICE_DESCRIPTION", path);
+            File.WriteAllLines(DescriptionPath, lines);
+            Environment.SetEnvironmentVariable("DEVICE_DESCRIPTION", DescriptionPath);
         }
 
         /// <summary>
