@@ -546,7 +546,7 @@ namespace M2AppDeviceInfo.DeviceInfo
 
                     if (!Dlls.OpenBoardIdDriver())
                     {
-                        Dlls.OpenBoardIdDriver();
+                        Dlls.CloseDrivers();
                         return Properties.Resources.StringError;
                     }
 
