@@ -4,7 +4,7 @@ using Xunit;
 namespace M2AppDeviceInfo.Tests
 {
     /// <summary>
-    /// Job 6: the battery status rows and their "Learn more." link, read as the window's timer reads them.
+    /// The battery status rows and their "Learn more." link, read as the window's timer reads them.
     /// </summary>
     public class BatteryTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace M2AppDeviceInfo.Tests
 {
     /// <summary>
-    /// Jobs 4 and 5: the expansion rows and the keyboard version row, as the window reads them.
+    /// The expansion rows and the keyboard version row, as the window reads them.
     /// </summary>
     public class ExpansionAndKeyboardTests
     {

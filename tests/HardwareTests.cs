@@ -3,7 +3,7 @@ using Xunit;
 namespace M2AppDeviceInfo.Tests
 {
     /// <summary>
-    /// Job 3: the hardware rows and how each code is shown.
+    /// The hardware rows and how each code is shown.
     /// </summary>
     public class HardwareTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 namespace M2AppDeviceInfo.Tests
 {
     /// <summary>
-    /// Job 2: the identity rows, read from M2DllInfo on a Mesa-2 and M3DllInfo on a Mesa-3.
+    /// The identity rows, read from M2DllInfo on a Mesa-2 and M3DllInfo on a Mesa-3.
     /// </summary>
     public class IdentityTests
     {

@@ -12,8 +12,8 @@ namespace M2AppDeviceInfo.DeviceInfo
     {
         #region Constants
 
-        // The device names and control codes are not in the first commit: they are declared here
-        // once, and the device stand-in in stubs/ answers the same ones.
+        // The device names and control codes are declared here once, and the device stand-in in
+        // stubs/ answers the same ones.
 
         /// <summary>Board ID driver (Mesa-3 board revision).</summary>
         private const string BOARD_ID_DEVICE = @"\\.\BoardIdDriver";
