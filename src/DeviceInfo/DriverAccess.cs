@@ -119,7 +119,7 @@ namespace M2AppDeviceInfo.DeviceInfo
         /// Gets the Mesa-3 board revision.
         /// </summary>
         /// <returns>The revision, or 0xFFFFFFFF if the board reports none.</returns>
-        public uint GetMesa3BoarRev()
+        public uint GetMesa3BoardRev()
         {
             byte[] answer = Read(boardIdHandle, IOCTL_GET_BOARD_REV, null, 4);
             return answer == null ? 0xFFFFFFFF : BitConverter.ToUInt32(answer, 0);

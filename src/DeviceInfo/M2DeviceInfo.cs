@@ -550,7 +550,7 @@ namespace M2AppDeviceInfo.DeviceInfo
                         return Properties.Resources.StringError;
                     }
 
-                    nRevision = Dlls.GetMesa3BoarRev();
+                    nRevision = Dlls.GetMesa3BoardRev();
                     Dlls.CloseDrivers();
                     // A revision of 0xFFFFFFFF means the board reports none, so it is shown as
                     // "None" rather than as a number.
