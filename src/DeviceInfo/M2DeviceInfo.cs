@@ -541,8 +541,7 @@ namespace M2AppDeviceInfo.DeviceInfo
                 else if (M3_DLL_Present)
                 {
                     uint nRevision;
-                    DriverAccess Dlls = null;
-                    Dlls = new DriverAccess();
+                    DriverAccess Dlls = new DriverAccess();
 
                     if (!Dlls.OpenBoardIdDriver())
                     {
@@ -976,8 +975,7 @@ namespace M2AppDeviceInfo.DeviceInfo
             get
             {
                uint Result;
-               DriverAccess Dlls = null;
-               Dlls = new DriverAccess();
+               DriverAccess Dlls = new DriverAccess();
 
                if (!Dlls.OpenExpandIdDriver())
                {
@@ -1003,8 +1001,7 @@ namespace M2AppDeviceInfo.DeviceInfo
             get
             {
                 uint Result;
-                DriverAccess Dlls = null;
-                Dlls = new DriverAccess();
+                DriverAccess Dlls = new DriverAccess();
 
                 if (!Dlls.OpenExpandIdDriver())
                 {
@@ -1071,8 +1068,7 @@ namespace M2AppDeviceInfo.DeviceInfo
             get
             {
                 DriverAccess Dlls = new DriverAccess();
-                string keyboardVersion = Dlls.GetKeyboardVersion();
-                return keyboardVersion;
+                return Dlls.GetKeyboardVersion();
             }
         }
 
